@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Little_Strike.Properties;
+
+namespace Little_Strike
+{
+    class Weapon
+    {
+        public static List<Weapon> weaponList;
+
+        public string name { get; set; }
+        public int dmg { get; set; }
+        public int magSize { get; set; }
+        public int totalAmmo { get; set; }
+        public long ROF { get; set; }
+        public int baseSpread { get; set; }
+        public int incrSpread { get; set; }
+        public int decrSpread { get; set; }
+        public long reloadTime { get; set; }
+        public bool automatic { get; set; }
+        public int recoil_x { get; set; }
+        public int recoil_y { get; set; }
+        public int storeID { get; set; }
+        public string description { get; set; }
+
+        /// <summary>
+        /// Stats set after this constructor are not scaled by 100000.
+        /// </summary>
+        public Weapon() { }
+
+        // Weapon constructor (for ease of initialization)
+        public Weapon(string name, int dam, int clip, int allAmmo, long rof, int bSprd, int iSprd, int dSprd, long reload, bool auto, int recoilX, int recoilY, int storeID, string descript)
+        {
+            this.name = name;
+            this.dmg = dam;
+            this.magSize = clip;
+            this.totalAmmo = allAmmo;
+            // Table values are multiplied by 100000 here, so a rate of 3 is stored as 300000; the
+            // product is computed as long.
+            this.ROF = rof * 100000;
+            this.baseSpread = bSprd;
+            this.incrSpread = iSprd;
+            this.decrSpread = dSprd;
+            this.reloadTime = reload * 100000;
+            this.automatic = auto;
+            this.recoil_x = recoilX;
+            this.recoil_y = recoilY;
+            this.storeID = storeID;
+            this.description = descript;
+        }
+
+        // Function to initialize the weapons
+        public static void initWeapons()
+        {
+            // A fresh list on every call, so calling again rebuilds it instead of adding
+            // duplicates.
+            weaponList = new List<Weapon>();
+
+            using (StringReader stringReader = new StringReader(Resources.weaponData))
+            {
+                string line;
+                while ((line = stringReader.ReadLine()) != null)
+                {
+                    // Each line needs at least 14 semicolon fields or indexing throws, so a blank
+                    // line or a ';' inside the description breaks loading.
+                    string[] data = line.Split(';');
+
+                    // Numeric fields must parse as int and field 9 as True or False in any case,
+                    // or Convert throws FormatException.
+                    weaponList.Add(
+                        new Weapon(
+                            data[0],
+                            i(data[1]),
+                            i(data[2]),
+                            i(data[3]),
+                            i(data[4]),
+                            i(data[5]),
+                            i(data[6]),
+                            i(data[7]),
+                            i(data[8]),
+                            b(data[9]),
+                            i(data[10]),
+                            i(data[11]),
+                            i(data[12]),
+                            data[13]
+                        )
+                    );
+                }
+            }
+        }
+
+        // Converts a string to the corresponding int
+        public static int i(string s) { return Convert.ToInt32(s); }
+
+        // Converts a string to the corresponding bool
+        public static bool b(string s) { return Convert.ToBoolean(s); }
+
+    }
+}
