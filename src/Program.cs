@@ -15,7 +15,9 @@ namespace Little_Strike
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            CrashDebugger.setup("CrashLog");
             Application.ThreadException += new ThreadExceptionEventHandler(MainPage.UnhandledThreadExceptionHandler);
+            Sound.initSound();
             Application.Run(new WrapperForm());
             
         }

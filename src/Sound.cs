@@ -54,6 +54,35 @@ namespace Little_Strike
             }
         }
 
+        /// <summary>
+        /// Runs once when the program starts: fills each effect's pool with its players, each
+        /// handing its PlayStateChange to Sound_PlayStateChange with its own pool, then plays the
+        /// menu theme.
+        /// </summary>
+        public static void initSound()
+        {
+            AvailSFX_CLICK = initSFX(noOfSFX_CLICK, "click");
+            AvailSFX_FIRE = initSFX(noOfSFX_FIRE, "fire");
+            AvailSFX_HURT = initSFX(noOfSFX_HURT, "hurt");
+            AvailSFX_RELOAD = initSFX(noOfSFX_RELOAD, "reload");
+            BGMPlayer = new WindowsMediaPlayer();
+            BGMPlayer.URL = Path.GetFullPath(Directory.GetCurrentDirectory() + "\\Resources\\menu-theme.wav");
+            BGMPlayer.controls.play();
+        }
+
+        private static List<WindowsMediaPlayer> initSFX(int noOfSFX, String name)
+        {
+            List<WindowsMediaPlayer> sfxList = new List<WindowsMediaPlayer>();
+            for (int i = 0; i < noOfSFX; i++)
+            {
+                WindowsMediaPlayer wmp = new WindowsMediaPlayer();
+                wmp.URL = Path.GetFullPath(Directory.GetCurrentDirectory() + "\\Resources\\" + name + ".wav");
+                wmp.PlayStateChange += (NewState) => Sound_PlayStateChange(NewState, wmp, sfxList);
+                sfxList.Add(wmp);
+            }
+            return sfxList;
+        }
+
         #region SFX
 
         //no of voices for each sfx: 
@@ -77,7 +106,7 @@ namespace Little_Strike
         static List<WindowsMediaPlayer> AvailSFX_HURT;
         static List<WindowsMediaPlayer> AvailSFX_RELOAD;
 
-        static bool isMuted = false;
+        public static bool isMuted = false;
         /// <summary>
         /// WMP play state 1 is Stopped: a finished effect player rejoins its pool so it can be
         /// reused.
