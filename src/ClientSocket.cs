@@ -91,6 +91,7 @@ namespace Little_Strike
             try
             {
                 int readSize = client.EndReceive(result);
+                if (readSize == 0) { close(); return; } // the server closed the connection
 
                 // Only the first readSize bytes are from this read.
                 String theMessage = Encoding.ASCII.GetString(receiveInfo);

@@ -22,7 +22,6 @@ public class ServerSocket : IHiddenSocket
     private IPEndPoint ip;
     private Socket server;
     private List<SocketWrapper> clients;
-    private byte[] receiveInfo = new byte[1024];
     private List<string> blacklist;
 
     //Events
@@ -81,7 +80,7 @@ public class ServerSocket : IHiddenSocket
             }
             onConnectionInfo(ESTABLISHED, id); //report successful connection to the subscribers
 
-            theClient.BeginReceive(receiveInfo, 0, receiveInfo.Length, SocketFlags.None, new AsyncCallback(onReceive), theClient);
+            theClient.BeginReceive(theWrapper.receiveInfo, 0, theWrapper.receiveInfo.Length, SocketFlags.None, new AsyncCallback(onReceive), theClient);
 
         }
         catch (SocketException ex)
@@ -108,10 +107,7 @@ public class ServerSocket : IHiddenSocket
         try
         {
             int bytesRead = theSocket.EndReceive(result);
-            //get the message, then clear the receiving buffer
-            string message = System.Text.Encoding.ASCII.GetString(receiveInfo);
-            message = message.Substring(0, bytesRead);
-            CrashDebugger.WriteLine("Serversocket receive: " + message);
+            if (bytesRead == 0) { close(theSocket); return; } // the client closed the connection
             SocketWrapper theWrapper = null;
 
             foreach (SocketWrapper sw in clients)
@@ -122,6 +118,10 @@ public class ServerSocket : IHiddenSocket
                     break;
                 }
             }
+            //get the message, then clear the receiving buffer
+            string message = System.Text.Encoding.ASCII.GetString(theWrapper.receiveInfo);
+            message = message.Substring(0, bytesRead);
+            CrashDebugger.WriteLine("Serversocket receive: " + message);
 
             theWrapper.buffer += message;
 
@@ -161,8 +161,8 @@ public class ServerSocket : IHiddenSocket
                 }
             }
             
-            Array.Clear(receiveInfo, 0, receiveInfo.Length);
-            theSocket.BeginReceive(receiveInfo, 0, receiveInfo.Length, SocketFlags.None, new AsyncCallback(onReceive), theSocket);
+            Array.Clear(theWrapper.receiveInfo, 0, theWrapper.receiveInfo.Length);
+            theSocket.BeginReceive(theWrapper.receiveInfo, 0, theWrapper.receiveInfo.Length, SocketFlags.None, new AsyncCallback(onReceive), theSocket);
         }
         catch (SocketException ex)
         {

@@ -13,6 +13,7 @@ namespace Little_Strike
         public object locker { get; set; }
 
         //Used for receiving async callback data
+        public byte[] receiveInfo { get; } = new byte[1024];
         public string buffer { get; set; }
         public event timeoutHandler onTimeout;
         public int timeout { get; set; }
