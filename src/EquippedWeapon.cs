@@ -52,8 +52,10 @@ namespace Little_Strike
                 {
                     cooldown += prevTime - time;
                 }
-                prevTime = time;
             }
+            // Kept on every tick, so a reload's cooldown counts from the last tick and not from
+            // the last shot.
+            prevTime = time;
             // fireWeapon needs cooldown to be exactly 0, so any overshoot below zero is clamped.
             if (cooldown < 0)
             {

@@ -31,15 +31,12 @@ namespace Little_Strike
         public static KillNotification generateKillNotification(Unit killer, Unit killed)
         {
             StringBuilder text = new StringBuilder();
-            // A self-kill leaves the text empty, but a notification is still returned.
-            if (killer.ID != killed.ID)
-            {
-                text.Append(killer.name);
-                text.Append(" ");
-                text.Append(killPhrase());
-                text.Append(" ");
-                text.Append(killed.name);
-            }
+            // A death by one's own hand names the player twice.
+            text.Append(killer.name);
+            text.Append(" ");
+            text.Append(killPhrase());
+            text.Append(" ");
+            text.Append(killed.name);
             return new KillNotification(text.ToString(), count);
         }
         public static String killPhrase()

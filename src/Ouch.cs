@@ -28,7 +28,7 @@ namespace Little_Strike
             }
             else
             {
-                this.dmg = "+" + dmg.ToString();
+                this.dmg = "+" + (-dmg).ToString();
                 colorOuch = Color.Blue;
             }
             hopLeft = rand.Next(2) == 0 ? true : false;
