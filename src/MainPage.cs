@@ -27,18 +27,18 @@ namespace Little_Strike {
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Timer timer_tick;
-        private System.Windows.Forms.Panel panel_spawn;
-        private System.Windows.Forms.ComboBox comboBox_team;
-        private System.Windows.Forms.ComboBox comboBox_spec;
+        internal System.Windows.Forms.Panel panel_spawn;
+        internal System.Windows.Forms.ComboBox comboBox_team;
+        internal System.Windows.Forms.ComboBox comboBox_spec;
         private System.Windows.Forms.Label label_specDescription;
-        private System.Windows.Forms.ComboBox comboBox_weapon;
+        internal System.Windows.Forms.ComboBox comboBox_weapon;
         private System.Windows.Forms.Label label_weaponDescription;
-        private System.Windows.Forms.Button button_spawn;
+        internal System.Windows.Forms.Button button_spawn;
         private System.Windows.Forms.DataGridView dataGridView_score;
 
         private IPAddress hostAddress;
         // This page's own socket; theSocket is the same one, for Specialization.
-        private IHiddenSocket socket;
+        internal IHiddenSocket socket;
         private Tile[][] map;
         private Bitmap mapImage;
         internal Unit player;
@@ -288,7 +288,7 @@ namespace Little_Strike {
             panel_spawn.Visible = true;
         }
 
-        internal void button_spawn_Click(object sender, EventArgs e)
+        private void button_spawn_Click(object sender, EventArgs e)
         {
             Sound.playSFX(Sound.SFX_CLICK, sfxVolume);
             player.isBlue = comboBox_team.SelectedIndex == 0;

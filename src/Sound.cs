@@ -101,7 +101,7 @@ namespace Little_Strike
         //for random sound generator: not used
         static Random rand = new Random();
 
-        static List<WindowsMediaPlayer> AvailSFX_CLICK;
+        internal static List<WindowsMediaPlayer> AvailSFX_CLICK;
         static List<WindowsMediaPlayer> AvailSFX_FIRE;
         static List<WindowsMediaPlayer> AvailSFX_HURT;
         static List<WindowsMediaPlayer> AvailSFX_RELOAD;
