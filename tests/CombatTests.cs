@@ -61,8 +61,8 @@ namespace Little_Strike.Tests
         public void deathsCountAsKillsTeamKillsOrNeither()
         {
             MainPage page = Game.unshown("A");
-            page.handleMessage(MainPage.PLAYER, 1, "Mate;True;True;False;0;0;0;False");
-            page.handleMessage(MainPage.PLAYER, 2, "Foe;False;True;False;0;0;0;False");
+            Game.addPlayer(page, 1, "Mate", true);
+            Game.addPlayer(page, 2, "Foe", false);
             page.handleMessage(MainPage.DEATH, 1, "-1");
             page.handleMessage(MainPage.DEATH, 2, "-1");
             page.handleMessage(MainPage.DEATH, 2, "");

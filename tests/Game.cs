@@ -95,6 +95,14 @@ namespace Little_Strike.Tests
             page.player._y = row * 40 + 5;
         }
 
+        /// <summary>
+        /// Hands the page another player, alive and in play, as its PLAYER message does.
+        /// </summary>
+        public static void addPlayer(MainPage page, int id, string name, bool blue)
+        {
+            page.handleMessage(MainPage.PLAYER, id, name + ";" + blue + ";True;False;0;0;0;False");
+        }
+
         public static Unit unit(MainPage page, int id)
         {
             Unit u;

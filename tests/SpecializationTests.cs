@@ -34,8 +34,8 @@ namespace Little_Strike.Tests
         public void covertShotsAreHiddenFromTheOtherTeamOnly()
         {
             MainPage page = Game.unshown("Blue");
-            page.handleMessage(MainPage.PLAYER, 1, "Mate;True;True;False;0;0;0;False");
-            page.handleMessage(MainPage.PLAYER, 2, "Foe;False;True;False;0;0;0;False");
+            Game.addPlayer(page, 1, "Mate", true);
+            Game.addPlayer(page, 2, "Foe", false);
             page.handleMessage(MainPage.SHOT, 2, "1;10;10;50;50");
             Assert.Empty(page.traces);
             page.handleMessage(MainPage.SHOT, 1, "1;10;10;50;50");
@@ -50,7 +50,7 @@ namespace Little_Strike.Tests
             MainPage page = Game.unshown("Blue");
             page.player.inPlay = true;
             page.player.isDead = false;
-            page.handleMessage(MainPage.PLAYER, 1, "Medic;True;True;False;0;0;0;False");
+            Game.addPlayer(page, 1, "Medic", true);
             Specialization.playerSpec = Specialization.TROOPER;
             page.player.health = 50;
             page.handleMessage(MainPage.HIT, 1, "-1;-20");
