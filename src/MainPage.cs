@@ -47,7 +47,7 @@ namespace Little_Strike {
         internal List<Ouch> ouches = new List<Ouch>();
         internal Queue<KillNotification> killFeed = new Queue<KillNotification>();
         private bool up, down, left, right, mouseHeld, triggerPulled;
-        internal Point mouse;
+        private Point mouse;
         private PointF camera;
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Little_Strike {
             BeginInvoke((Action)(() => handleConnectionInfo(type, info)));
         }
 
-        internal void handleConnectionInfo(int type, object info)
+        private void handleConnectionInfo(int type, object info)
         {
             if (type == ServerSocket.ESTABLISHED && socket is ServerSocket)
             {
