@@ -14,6 +14,8 @@ namespace Little_Strike.Tests
             Game.closeAll();
         }
 
+        // The NINJA joins last: Specialization sends 11 through MainPage.theSocket, which is the
+        // socket of the page that opened last.
         [Fact]
         public void aNinjasInvisibilityReachesTheOthers()
         {
