@@ -355,8 +355,6 @@ namespace Little_Strike {
                 }
                 PointF c = centre(player);
                 camera = new PointF(c.X - ClientSize.Width / 2f, c.Y - ClientSize.Height / 2f);
-                player.xTile = (int)Math.Floor(c.X / tileLength);
-                player.yTile = (int)Math.Floor(c.Y / tileLength);
                 player.rotation = Math.Atan2(mouse.Y + camera.Y - c.Y, mouse.X + camera.X - c.X) * 180 / Math.PI;
                 player.display_x = player._x;
                 player.display_y = player._y;
@@ -438,24 +436,30 @@ namespace Little_Strike {
             }
         }
 
+        private void setDirection(Keys key, bool pressed)
+        {
+            switch (key)
+            {
+                case Keys.W: up = pressed; break;
+                case Keys.S: down = pressed; break;
+                case Keys.A: left = pressed; break;
+                case Keys.D: right = pressed; break;
+            }
+        }
+
         internal void MainPage_KeyDown(object sender, KeyEventArgs e)
         {
-            switch (e.KeyCode)
+            setDirection(e.KeyCode, true);
+            if (e.KeyCode == Keys.M)
             {
-                case Keys.W: up = true; break;
-                case Keys.S: down = true; break;
-                case Keys.A: left = true; break;
-                case Keys.D: right = true; break;
-                case Keys.M:
-                    if (Sound.isMuted)
-                    {
-                        Sound.Unmute();
-                    }
-                    else
-                    {
-                        Sound.Mute();
-                    }
-                    break;
+                if (Sound.isMuted)
+                {
+                    Sound.Unmute();
+                }
+                else
+                {
+                    Sound.Mute();
+                }
             }
             if (player.inPlay && !player.isDead)
             {
@@ -473,13 +477,7 @@ namespace Little_Strike {
 
         internal void MainPage_KeyUp(object sender, KeyEventArgs e)
         {
-            switch (e.KeyCode)
-            {
-                case Keys.W: up = false; break;
-                case Keys.S: down = false; break;
-                case Keys.A: left = false; break;
-                case Keys.D: right = false; break;
-            }
+            setDirection(e.KeyCode, false);
         }
 
         private void MainPage_MouseMove(object sender, MouseEventArgs e)
