@@ -123,9 +123,7 @@ namespace Little_Strike
                         else
                         {
                             onConnectionInfo(HASID, myID);
-                            Array.Clear(receiveInfo, 0, receiveInfo.Length);
-                            client.BeginReceive(receiveInfo, 0, receiveInfo.Length, SocketFlags.None, new AsyncCallback(onReceive), null);
-                            return;
+                            continue; // messages after the ID in this read are handled next
                         }
                     }
 
@@ -153,7 +151,9 @@ namespace Little_Strike
             // rest. Example: "-1:4:go" gives sender -1, protocol 4, payload "go".
             Regex rx = new Regex(@"^(-?\d+):(\d+):(.*)$");
             Match ma = rx.Match(message);
-            if (ma.Success)
+            int sender;
+            // A sender too large for int is taken as text that does not match.
+            if (ma.Success && int.TryParse(ma.Groups[1].Value, out sender))
             {
                 int protocol;
                 if (int.TryParse(ma.Groups[2].Value, out protocol))
@@ -162,13 +162,13 @@ namespace Little_Strike
                     if (protocol == 0) return false;
                     if (dataReceived != null)
                     {
-                        dataReceived(protocol, int.Parse(ma.Groups[1].Value), ma.Groups[3].Value);
+                        dataReceived(protocol, sender, ma.Groups[3].Value);
                     }
                 }
                 else if (dataReceived != null)
                 {
                     // A protocol too large for int delivers the whole message as protocol 1.
-                    dataReceived(1, int.Parse(ma.Groups[1].Value), message);
+                    dataReceived(1, sender, message);
                 }
             }
             else

@@ -179,22 +179,23 @@ public class ServerSocket : IHiddenSocket
     {
         Regex format = new Regex(@"^(-?\d+):(\d+):(.*)$");
         Match reg = format.Match(message); //turns the message from the client into groups based on the delimiters
+        int sender;
 
-        if (reg.Success)
+        if (reg.Success && int.TryParse(reg.Groups[1].Value, out sender)) //a sender beyond int is taken as text that does not match
         {
             int id;
             if (int.TryParse(reg.Groups[2].Value, out id))
             {
                 if (dataReceived != null)
                 {
-                    dataReceived(id, int.Parse(reg.Groups[1].Value), reg.Groups[3].Value);
+                    dataReceived(id, sender, reg.Groups[3].Value);
                 }
             }
             else
             {
                 if (dataReceived != null)
                 {
-                    dataReceived(1, int.Parse(reg.Groups[1].Value), message); //sends this info to the MainPage to handle commands
+                    dataReceived(1, sender, message); //sends this info to the MainPage to handle commands
                 }
             }
             return id;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -61,6 +62,43 @@ namespace Little_Strike.Tests
             }
             Game.spawn(host, 0, Specialization.MEDIC, 0);
             Assert.Single(host.units);
+        }
+
+        [Fact]
+        public void aSenderNumberBeyondIntStopsNeitherHostNorJoinerReading()
+        {
+            MainPage host = Game.open("Host");
+            MainPage joiner = Game.open("Joiner", IPAddress.Loopback);
+            Assert.True(Game.pump(() => joiner.units.Count == 2));
+            using (TcpClient raw = new TcpClient())
+            {
+                raw.Connect(IPAddress.Loopback, MainPage.port);
+                byte[] message = Encoding.ASCII.GetBytes("99999999999:6:1;1;0|5:4:Raw;True;False;True;0;0;0;False|");
+                raw.GetStream().Write(message, 0, message.Length);
+                Assert.True(Game.pump(() => host.units.Count == 3 && joiner.units.Count == 3));
+            }
+        }
+
+        [Fact]
+        public void messagesInTheReadThatBringsTheIDAreHandledAtOnce()
+        {
+            TcpListener fakeHost = new TcpListener(IPAddress.Loopback, MainPage.port);
+            fakeHost.Start();
+            try
+            {
+                MainPage joiner = Game.open("Joiner", IPAddress.Loopback);
+                using (TcpClient link = fakeHost.AcceptTcpClient())
+                {
+                    byte[] message = Encoding.ASCII.GetBytes("3|-1:5:Host;True;True;False;0;0;0;False|");
+                    link.GetStream().Write(message, 0, message.Length);
+                    Assert.True(Game.pump(() => joiner.units.Count == 2));
+                    Assert.Equal(3, joiner.player.ID);
+                }
+            }
+            finally
+            {
+                fakeHost.Stop();
+            }
         }
     }
 }
