@@ -48,20 +48,24 @@ public class ServerSocket : IHiddenSocket
     //callback function that handles successful connections. This creates the sendinfo code and sends it to the client
     private void connect(IAsyncResult result)
     {
+        Socket theClient = null;
         try
         {
             //gets the client connection info and the mac address associated with their IP address
-            Socket theClient = server.EndAccept(result);
+            theClient = server.EndAccept(result);
             IPEndPoint ep = theClient.RemoteEndPoint as IPEndPoint;
             string theMAC = GetMacAddress(ep.Address.ToString());
 
-            foreach (string s in blacklist)
+            lock (blacklist) //a timeout adds to it on a timer thread
             {
-                if (s != null && theMAC != null && s == theMAC)
+                foreach (string s in blacklist)
                 {
-                    theClient.Close();
-                    attemptConnection();
-                    return;
+                    if (s != null && theMAC != null && s == theMAC)
+                    {
+                        theClient.Close();
+                        attemptConnection();
+                        return;
+                    }
                 }
             }
 
@@ -71,7 +75,7 @@ public class ServerSocket : IHiddenSocket
             SocketWrapper theWrapper = new SocketWrapper(theClient, id);
             theWrapper.onTimeout += new timeoutHandler(sw_onTimeout);
             theWrapper.MACAddress = theMAC;
-            clients.Add(theWrapper); //add to the client list
+            clients = new List<SocketWrapper>(clients) { theWrapper }; //add to a new client list, so that loops over the old one on other threads go on
             lock (theWrapper.locker)
             {
                 theWrapper.isSending = true;
@@ -85,6 +89,10 @@ public class ServerSocket : IHiddenSocket
         }
         catch (SocketException ex)
         {
+            if (theClient != null)
+            {
+                theClient.Close();
+            }
             onConnectionInfo(ERROR, new Exception("Client connected", ex));
         }
         catch (ObjectDisposedException)
@@ -96,7 +104,10 @@ public class ServerSocket : IHiddenSocket
     private void sw_onTimeout(SocketWrapper theWrapper)
     {
         sendData("\r\nThis is not Tamsin", theWrapper.clientID);
-        blacklist.Add(theWrapper.MACAddress);
+        lock (blacklist)
+        {
+            blacklist.Add(theWrapper.MACAddress);
+        }
     }
 
     /* Callback function that handles incoming messages being sent to the server. Receive info will contain the protocol command
@@ -415,9 +426,11 @@ public class ServerSocket : IHiddenSocket
         pProcess.StartInfo.CreateNoWindow = true;
         pProcess.Start();
         string strOutput = pProcess.StandardOutput.ReadToEnd();
+        pProcess.WaitForExit();
+        pProcess.Dispose();
         String[] substrings = strOutput.Split(new Char[] { '-' });
 
-        if (substrings.Length >= 8)
+        if (substrings.Length >= 9)
         {
             macAddress = substrings[3].Substring(Math.Max(0, substrings[3].Length - 2))
                      + "-" + substrings[4] + "-" + substrings[5] + "-" + substrings[6]
