@@ -43,9 +43,15 @@ namespace Little_Strike
             set
             {
                 _isBlue = value;
-                // Each team change loads a fresh sprite. The constructor sets this too, so the
-                // sprite exists before any draw.
-                playerImg = new Bitmap(isBlue ? Properties.Resources.blueX : Properties.Resources.redX);
+                // Each team change loads a fresh sprite and frees the old one. The constructor sets
+                // this too, so the sprite exists before any draw.
+                Bitmap sprite = isBlue ? Properties.Resources.blueX : Properties.Resources.redX;
+                if (playerImg != null)
+                {
+                    playerImg.Dispose();
+                }
+                playerImg = new Bitmap(sprite);
+                sprite.Dispose();
             }
         }
         public double rotation { get; set; }
@@ -117,7 +123,10 @@ namespace Little_Strike
             Bitmap image = rotateImage(playerImg, display_rotation);
             if (isInvisible)
             {
-                image = ChangeImageOpacity(image, 0.4);
+                using (Bitmap rotated = image)
+                {
+                    image = ChangeImageOpacity(rotated, 0.4);
+                }
             }
             return image;
         }
@@ -126,15 +135,17 @@ namespace Little_Strike
         {
             //48 is half the size of the returned image.
             Bitmap returnB = new Bitmap(96, 96);
-            Graphics g = Graphics.FromImage(returnB);
-            // Rotation pivots on the canvas centre, so the sprite turns in place. The angle is in
-            // degrees.
-            g.TranslateTransform(48, 48);
-            g.RotateTransform((float)angle);
-            g.TranslateTransform(-48, -48);
-            // Centres the sprite on the 96x96 canvas; anything reaching past it after rotating is
-            // cut off.
-            g.DrawImage(b, new PointF(48-(b.Width/2), 48-(b.Height / 2)));
+            using (Graphics g = Graphics.FromImage(returnB))
+            {
+                // Rotation pivots on the canvas centre, so the sprite turns in place. The angle is in
+                // degrees.
+                g.TranslateTransform(48, 48);
+                g.RotateTransform((float)angle);
+                g.TranslateTransform(-48, -48);
+                // Centres the sprite on the 96x96 canvas; anything reaching past it after rotating is
+                // cut off.
+                g.DrawImage(b, new PointF(48-(b.Width/2), 48-(b.Height / 2)));
+            }
             return returnB;
         }
 
