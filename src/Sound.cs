@@ -36,21 +36,17 @@ namespace Little_Strike
             {
                 BGMPlayer.settings.volume--;
             }
-            else
+            else if (!isMuted)
             {
-                // Disposing stops the timer, so the switch to the battle theme happens once.
+                // Disposing stops the timer, so the switch to the battle theme happens once. While
+                // muted the timer goes on, and the switch comes with the first tick after Unmute.
                 timer_transition.Dispose();
                 BGMPlayer.controls.stop();
                 //transition to another song
-                if (!isMuted)
-                {
-                    // While muted the battle theme is not loaded; the player stays stopped at
-                    // volume 0.
-                    BGMPlayer.settings.volume = fadeToVolume;
-                    String path = Path.GetFullPath(Directory.GetCurrentDirectory() + "\\Resources\\steps-to-war.wav");
-                    BGMPlayer.URL = path;
-                    BGMPlayer.controls.play();
-                }
+                BGMPlayer.settings.volume = fadeToVolume;
+                String path = Path.GetFullPath(Directory.GetCurrentDirectory() + "\\Resources\\steps-to-war.wav");
+                BGMPlayer.URL = path;
+                BGMPlayer.controls.play();
             }
         }
 
