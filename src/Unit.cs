@@ -194,18 +194,13 @@ namespace Little_Strike
             // In 32bpp ARGB data each pixel is stored as B, G, R, A, so offset 3 of every 4 bytes
             // is alpha. Fully transparent pixels are skipped; others get alpha scaled, e.g. 255 *
             // 0.4 = 102.
-            for (int i = 0; i < argbValues.Length; i += 4)
+            for (int i = 0; i < argbValues.Length; i += bytesPerPixel)
             {
-                byte searchChar = argbValues[i + (4 - 1)];
-                if (searchChar != 0)
+                byte alpha = argbValues[i + 3];
+                if (alpha != 0)
                 {
-                    // k ends at 3, so only the alpha byte is scaled and colour bytes stay as they
-                    // were.
-                    int k = 0;
-                    k += 1;
-                    k += 1;
-                    k += 1;
-                    argbValues[i + k] = (byte)(argbValues[i + k] * opacity);
+                    // Only the alpha byte is scaled; colour bytes stay as they were.
+                    argbValues[i + 3] = (byte)(alpha * opacity);
                 }
             }
             Marshal.Copy(argbValues, 0, ptr, numBytes);
