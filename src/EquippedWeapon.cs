@@ -70,8 +70,8 @@ namespace Little_Strike
                 // The offset on each axis is from -bounds to bounds-1 because the upper bound of
                 // Next is exclusive; a spread below 2 gives no offset.
                 int bounds = currentSpread / 2;
-                p.X += rand.Next(-(bounds), bounds);
-                p.Y += rand.Next(-(bounds), bounds);
+                p.X += rand.Next(-bounds, bounds);
+                p.Y += rand.Next(-bounds, bounds);
                 currentSpread += weapon.incrSpread;
                 cooldown += weapon.ROF;
                 // The cooldown timing starts from the shot's own time.
@@ -103,7 +103,7 @@ namespace Little_Strike
                 }
 
                 cooldown = weapon.reloadTime;
-                Specialization.doEffect(4, player);
+                Specialization.doEffect(Specialization.COVERT_OPS, player);
             }
         }
 

@@ -14,8 +14,8 @@ namespace Little_Strike {
 
         // The host listens on this port and joiners connect to it.
         public const int port = 5310;
-        // Message protocols. The sockets close on 0, SocketWrapper drops a client that sends no 4
-        // within 2 seconds, and Specialization sends 9 and 11.
+        // Message protocols. The sockets close on 0, SocketWrapper drops a client that sends no
+        // JOIN within 2 seconds, and Specialization sends DEATH and INVISIBLE.
         public const int JOIN = 4, PLAYER = 5, MOVE = 6, SHOT = 7, HIT = 8, DEATH = 9, LEAVE = 10, INVISIBLE = 11;
 
         public const int sfxVolume = 100;
@@ -374,7 +374,7 @@ namespace Little_Strike {
                 }
                 if (player.health <= 0)
                 {
-                    // Only CHEM_ADDICT's drain ends here, and constantEffect has sent its 9.
+                    // Only CHEM_ADDICT's drain ends here, and constantEffect has sent its DEATH.
                     die("");
                 }
                 else

@@ -36,7 +36,7 @@ namespace Little_Strike
             timeout = 1;
             timeoutLocker = new object();
             timeoutStarter = new System.Threading.Timer(increaseTimeout);
-            timeoutStarter.Change(0, 0 + 100); // Check time every 100ms
+            timeoutStarter.Change(0, 100); // Check time every 100ms
         }
 
         void increaseTimeout(object stateinfo)
@@ -48,7 +48,7 @@ namespace Little_Strike
                     if (this.timeout != 0)
                     {
                         this.timeout += 100;
-                        if (this.timeout >= 0 + 2000)
+                        if (this.timeout >= 2000)
                         {
                             // Disposing stops further periodic checks before the timeout is
                             // reported.

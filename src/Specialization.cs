@@ -14,7 +14,7 @@ namespace Little_Strike
         /// <summary>
         /// This is 8, one per code from TROOPER (0) to VANGUARD (7).
         /// </summary>
-        public const int noOfSpecs = 1+(7-0);
+        public const int noOfSpecs = VANGUARD - TROOPER + 1;
         public const int TROOPER = 0, MEDIC = 1, BRUTE = 2, FIREBRAND = 3, COVERT_OPS=4, NINJA=5, CHEM_ADDICT =6, VANGUARD=7;
 
 
@@ -146,7 +146,7 @@ namespace Little_Strike
                     if (player.isInvisible)
                     {
                         player.isInvisible = false;
-                        MainPage.theSocket.sendData(11, ""); // Just trigger client to deactive ninja im
+                        MainPage.theSocket.sendData(MainPage.INVISIBLE, ""); // Just trigger client to deactive ninja im
                         player.speed = MainPage.defaultSpeed;
                     }
                     break;
@@ -187,7 +187,7 @@ namespace Little_Strike
                 case VANGUARD:
                     // The bonus is added to defaultSpeed in proportion to remaining health. Health
                     // 80 of 100 gives defaultSpeed + 0.2.
-                    player.speed = Convert.ToSingle(MainPage.defaultSpeed + .25*(player.health/(player.maxHealth*1.0)));
+                    player.speed = Convert.ToSingle(MainPage.defaultSpeed + .25*(player.health/player.maxHealth));
                     break;
             }
         }
@@ -212,7 +212,7 @@ namespace Little_Strike
                         if (player.isInvisible)
                         {
                             player.isInvisible = false;
-                            MainPage.theSocket.sendData(11, ""); // Just trigger client to deactive ninja im
+                            MainPage.theSocket.sendData(MainPage.INVISIBLE, ""); // Just trigger client to deactive ninja im
                             player.speed = MainPage.defaultSpeed;
                         }
                         else if(player.health>25)
@@ -221,8 +221,8 @@ namespace Little_Strike
                             player.isInvisible = true;
                             // Restarts the drain at the lower rate for the first 1500 ticks.
                             effectCount = 0;
-                            // The same message 11 is sent on both activation and deactivation.
-                            MainPage.theSocket.sendData(11, "");
+                            // The same INVISIBLE message is sent on both activation and deactivation.
+                            MainPage.theSocket.sendData(MainPage.INVISIBLE, "");
                             player.speed *= 1.2f;
                         }
                         // This returns the new state, so deactivating returns false.
@@ -279,10 +279,10 @@ namespace Little_Strike
                         break;
                     }
                     // Speed is set from health before this hit.
-                    player.speed = Convert.ToSingle(MainPage.defaultSpeed + .25 * (player.health / (player.maxHealth * 1.0)));
+                    player.speed = Convert.ToSingle(MainPage.defaultSpeed + .25 * (player.health / player.maxHealth));
                     // Reduction is up to 25%, scaled by health fraction. 20 damage at full health
                     // deals 15, and at half health deals 17.5.
-                    player.health -= (dmg) * (1-.25*(player.health / (player.maxHealth * 1.0)));
+                    player.health -= (dmg) * (1-.25*(player.health / player.maxHealth));
                     break;
                 default:
                     player.health -= dmg;
@@ -305,7 +305,7 @@ namespace Little_Strike
                         if(player.health<=5)
                         {
                             player.isInvisible = false;
-                            MainPage.theSocket.sendData(11, ""); // Just trigger client to deactive ninja im
+                            MainPage.theSocket.sendData(MainPage.INVISIBLE, ""); // Just trigger client to deactive ninja im
                             player.speed = MainPage.defaultSpeed;
                         }
                         else if(effectCount<1500)
@@ -323,9 +323,9 @@ namespace Little_Strike
                     break;
                 case CHEM_ADDICT:
                     player.health -= 0.010;
-                    // Message 9 is sent on every tick while health stays at or below zero.
+                    // DEATH is sent on every tick while health stays at or below zero.
                     if (player.health <= 0)
-                        MainPage.theSocket.sendData(9, "");
+                        MainPage.theSocket.sendData(MainPage.DEATH, "");
                     break;
             }
         }
@@ -343,7 +343,7 @@ namespace Little_Strike
                     if (player.isInvisible)
                     {
                         player.isInvisible = false;
-                        MainPage.theSocket.sendData(11, ""); // Just trigger client to deactive ninja im
+                        MainPage.theSocket.sendData(MainPage.INVISIBLE, ""); // Just trigger client to deactive ninja im
                         player.speed = MainPage.defaultSpeed;
                     }
                     break;
