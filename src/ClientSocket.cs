@@ -103,22 +103,22 @@ namespace Little_Strike
                 buffer += theMessage;
                 while (buffer.Contains(DELIMITER))
                 {
-                    String rawMessages = "";
+                    String rawMessage = "";
                     while (("" + buffer[0]) != DELIMITER)
                     {
-                        rawMessages += buffer[0];
+                        rawMessage += buffer[0];
                         buffer = buffer.Substring(1);
                     }
                     buffer = buffer.Substring(1);//remove delimiter itself
-                    CrashDebugger.WriteLine("Message decoded: " + rawMessages);
+                    CrashDebugger.WriteLine("Message decoded: " + rawMessage);
                     // Until an ID arrives, each message is tried as the ID; non-integer text is
                     // reported as NOID and then processed normally.
                     if (myID == -1)
                     {
-                        if (!int.TryParse(rawMessages, out myID))
+                        if (!int.TryParse(rawMessage, out myID))
                         {
                             myID = -1;
-                            onConnectionInfo(NOID, rawMessages);
+                            onConnectionInfo(NOID, rawMessage);
                         }
                         else
                         {
@@ -127,7 +127,7 @@ namespace Little_Strike
                         }
                     }
 
-                    if (!processMessage(rawMessages))
+                    if (!processMessage(rawMessage))
                     {
                         close();
                     }
@@ -210,8 +210,7 @@ namespace Little_Strike
                 {
                     lock (locker)
                     {
-                        String data_ = Encoding.ASCII.GetString(data);
-                        data = Encoding.ASCII.GetBytes(data_ + DELIMITER);
+                        data = Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(data) + DELIMITER);
                         // Only one BeginSend is in flight; later messages wait in the queue in
                         // order, and onSent starts the next one.
                         if (isSending)

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Little_Strike {
     /** IHiddenSocket
-     * Provides an interface for HiddenSocket and HostServerSocket.
+     * Provides an interface for ClientSocket and ServerSocket.
      */
     public interface IHiddenSocket {
         event dataReceivedHandler dataReceived;

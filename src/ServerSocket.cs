@@ -28,7 +28,7 @@ public class ServerSocket : IHiddenSocket
     public event dataReceivedHandler dataReceived; //the event for data being sent from a client to the server
     public event connectionInfoHandler connectionInfo; //the event for connection info to be sent up to the form
 
-    //constructor #1
+    //constructor
     public ServerSocket(IPAddress theIP, int port)
     {
         clients = new List<SocketWrapper>();
@@ -156,12 +156,12 @@ public class ServerSocket : IHiddenSocket
                 }
                 CrashDebugger.WriteLine("Message decoded: " + buffMessage);
                 theWrapper.buffer = theWrapper.buffer.Substring(1);
-                int id = processMessage(buffMessage);
-                if(id == 0)
+                int protocol = processMessage(buffMessage);
+                if(protocol == 0)
                 {
                     close(theSocket);
                 }
-                else if(id == 4)
+                else if(protocol == MainPage.JOIN)
                 {
                     theWrapper.stopTimer();
                 }
@@ -194,12 +194,12 @@ public class ServerSocket : IHiddenSocket
 
         if (reg.Success && int.TryParse(reg.Groups[1].Value, out sender)) //a sender beyond int is taken as text that does not match
         {
-            int id;
-            if (int.TryParse(reg.Groups[2].Value, out id))
+            int protocol;
+            if (int.TryParse(reg.Groups[2].Value, out protocol))
             {
                 if (dataReceived != null)
                 {
-                    dataReceived(id, sender, reg.Groups[3].Value);
+                    dataReceived(protocol, sender, reg.Groups[3].Value);
                 }
             }
             else
@@ -209,7 +209,7 @@ public class ServerSocket : IHiddenSocket
                     dataReceived(1, sender, message); //sends this info to the MainPage to handle commands
                 }
             }
-            return id;
+            return protocol;
         }
         else
         {
@@ -325,13 +325,11 @@ public class ServerSocket : IHiddenSocket
             Socket client = clients[clientID].theSocket;
             if (client.Connected)
             {
-                string s;
                 lock (clients[clientID].locker)
                 {
                     if (addDelimiter)
                     {
-                        s = Encoding.ASCII.GetString(data);
-                        data = Encoding.ASCII.GetBytes(s + DELIMITER);
+                        data = Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(data) + DELIMITER);
                     }
                     if (!clients[clientID].isSending)
                     {
