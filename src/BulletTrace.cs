@@ -16,7 +16,7 @@ namespace Little_Strike
             get;
             set;
         }
-        private static readonly int countCount = 5;
+        private static readonly int maxCount = 5;
         private int count;
 
         public BulletTrace() { }
@@ -32,7 +32,7 @@ namespace Little_Strike
         /// </summary>
         public bool animBullet()
         {
-            if (count < countCount)
+            if (count < maxCount)
             {
                 count++;
                 return true;

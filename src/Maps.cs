@@ -7,31 +7,31 @@ namespace Little_Strike
     {
         public static List<Tile[][]> mapList = new List<Tile[][]>();
         public static List<List<Point>> spawnList = new List<List<Point>>();
-        public static List<Tile> tL = new List<Tile>();
+        public static List<Tile> tileList = new List<Tile>();
 
         public static void initMaps()
         {
-            tL.Add(new Tile(false, Properties.Resources.empty));
-            tL.Add(new Tile(true, Properties.Resources.grass));
-            tL.Add(new Tile(false, Properties.Resources.stone));
-            tL.Add(new TeamTile(Properties.Resources.blue, 1, 1));            
-            tL.Add(new TeamTile(Properties.Resources.red, 2, 1));            
-            tL.Add(new Tile(false, Properties.Resources.brick));
-            tL.Add(new Tile(true, Properties.Resources.pavement));
-            tL.Add(new Tile(true, Properties.Resources.wood));
-            tL.Add(new Tile(false, Properties.Resources.tree));
-            tL.Add(new Tile(true, Properties.Resources.debris));
+            tileList.Add(new Tile(false, Properties.Resources.empty));
+            tileList.Add(new Tile(true, Properties.Resources.grass));
+            tileList.Add(new Tile(false, Properties.Resources.stone));
+            tileList.Add(new TeamTile(Properties.Resources.blue, 1, 1));            
+            tileList.Add(new TeamTile(Properties.Resources.red, 2, 1));            
+            tileList.Add(new Tile(false, Properties.Resources.brick));
+            tileList.Add(new Tile(true, Properties.Resources.pavement));
+            tileList.Add(new Tile(true, Properties.Resources.wood));
+            tileList.Add(new Tile(false, Properties.Resources.tree));
+            tileList.Add(new Tile(true, Properties.Resources.debris));
 
-            Tile e = tL[0]; //empty
-            Tile g = tL[1]; //grass
-            Tile s = tL[2]; //stone
-            Tile blu = tL[3];
-            Tile red = tL[4];
-            Tile br = tL[5]; //brick
-            Tile pa = tL[6]; //pavement
-            Tile w = tL[7]; //wood
-            Tile t = tL[8]; //tree
-            Tile d = tL[9]; //debris
+            Tile e = tileList[0]; //empty
+            Tile g = tileList[1]; //grass
+            Tile s = tileList[2]; //stone
+            Tile blu = tileList[3];
+            Tile red = tileList[4];
+            Tile br = tileList[5]; //brick
+            Tile pa = tileList[6]; //pavement
+            Tile w = tileList[7]; //wood
+            Tile t = tileList[8]; //tree
+            Tile d = tileList[9]; //debris
 
             mapList.Add(new Tile[][] {
                 new Tile[]{br, br, br, br, br, e, e, e, e, br, br, br, br, e, e, br, br, br, br, br, e, e, br, br, br, br, br, br, br, br},

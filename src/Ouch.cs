@@ -11,7 +11,7 @@ namespace Little_Strike
         public Color colorOuch { get; set; }
 
         bool hopLeft;
-        static readonly int countCount = 20;
+        static readonly int maxCount = 20;
         int count;
 
         public Ouch() { }
@@ -31,7 +31,7 @@ namespace Little_Strike
                 this.dmg = "+" + (-dmg).ToString();
                 colorOuch = Color.Blue;
             }
-            hopLeft = rand.Next(2) == 0 ? true : false;
+            hopLeft = rand.Next(2) == 0;
             count = 0;
         }
 
@@ -41,10 +41,10 @@ namespace Little_Strike
         /// </summary>
         public bool animateOuch()
         {
-            if (count < countCount)
+            if (count < maxCount)
             {
                 _x += (hopLeft ? -3 : 3);
-                _y += count - countCount / 2;
+                _y += count - maxCount / 2;
                 count += 1;
                 return true;
             }

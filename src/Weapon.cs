@@ -71,18 +71,18 @@ namespace Little_Strike
                     weaponList.Add(
                         new Weapon(
                             data[0],
-                            i(data[1]),
-                            i(data[2]),
-                            i(data[3]),
-                            i(data[4]),
-                            i(data[5]),
-                            i(data[6]),
-                            i(data[7]),
-                            i(data[8]),
-                            b(data[9]),
-                            i(data[10]),
-                            i(data[11]),
-                            i(data[12]),
+                            toInt(data[1]),
+                            toInt(data[2]),
+                            toInt(data[3]),
+                            toInt(data[4]),
+                            toInt(data[5]),
+                            toInt(data[6]),
+                            toInt(data[7]),
+                            toInt(data[8]),
+                            toBool(data[9]),
+                            toInt(data[10]),
+                            toInt(data[11]),
+                            toInt(data[12]),
                             data[13]
                         )
                     );
@@ -91,10 +91,10 @@ namespace Little_Strike
         }
 
         // Converts a string to the corresponding int
-        public static int i(string s) { return Convert.ToInt32(s); }
+        public static int toInt(string s) { return Convert.ToInt32(s); }
 
         // Converts a string to the corresponding bool
-        public static bool b(string s) { return Convert.ToBoolean(s); }
+        public static bool toBool(string s) { return Convert.ToBoolean(s); }
 
     }
 }
